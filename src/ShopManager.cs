@@ -625,9 +625,6 @@ public class ShopManager : MonoBehaviour {
 		if (PlayerPrefs.GetInt("HasPurchasedDoubleXp") == 0) {
 			itemsToUpgrade.Add("DoubleXp");
 		}
-		if (PlayerPrefs.GetInt("HasPurchasedDoubleXp") == 0) {
-			itemsToUpgrade.Add("DoubleXp");
-		}
 		
 		if(GameManager.instance.RequestAdAvailability()) {
 			itemsToUpgrade.Add("Diamonds10");
@@ -637,7 +634,7 @@ public class ShopManager : MonoBehaviour {
 			}
 		}
 		// The suggestion shown last time is dropped so the same one does not come up twice in a
-		// row. List.Remove takes out only the first matching entry.
+		// row.
 		if (itemsToUpgrade.Contains(currentItemSelectedToMonetisationAd)) {
 			itemsToUpgrade.Remove(currentItemSelectedToMonetisationAd);
 		}

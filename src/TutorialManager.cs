@@ -232,7 +232,7 @@ public class TutorialManager : MonoBehaviour {
 
 	IEnumerator DisableTutorialCrapDelayed () {
 		yield return new WaitForSeconds (1);
-		tutorialWorldStuffHolder.SetActive (true);
+		tutorialWorldStuffHolder.SetActive (false);
 	}
 
 	/// <summary>

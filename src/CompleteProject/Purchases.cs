@@ -405,6 +405,7 @@ namespace CompleteProject
 
         public void ClickRestoreFromSettings()
         {
+            RestorePurchases();
         }
 
         // --------------------------------- INTERNAL -------------------------------
