@@ -179,7 +179,8 @@ public class GameScene {
 		return sprite;
 	}
 
-	// Fills every reference still empty with a fresh object of its type, as a scene file would.
+	// Fills every reference still empty with a fresh object of its type, as a scene file would;
+	// images get the blank placeholder art.
 	static void FillReferences (MonoBehaviour script) {
 		foreach (FieldInfo field in script.GetType ().GetFields (BindingFlags.Public | BindingFlags.Instance)) {
 			Type type = field.FieldType;
@@ -190,6 +191,10 @@ public class GameScene {
 				field.SetValue (script, new GameObject (field.Name));
 			} else if (typeof (Transform).IsAssignableFrom (type)) {
 				field.SetValue (script, new GameObject (field.Name).transform);
+			} else if (type == typeof (Image)) {
+				Image image = new GameObject (field.Name).AddComponent<Image> ();
+				image.sprite = Placeholder ();
+				field.SetValue (script, image);
 			} else if (typeof (Component).IsAssignableFrom (type)) {
 				field.SetValue (script, new GameObject (field.Name).AddComponent (type));
 			} else if (type == typeof (Sprite)) {
