@@ -8,9 +8,9 @@ using System.Collections.Generic;
 namespace UnityEngine.Purchasing {
 
 	public enum ProductType { Consumable, NonConsumable }
-	public enum PurchaseProcessingResult { Complete, Pending }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable }
-	public enum PurchaseFailureReason { PaymentDeclined, ProductUnavailable }
+	public enum PurchaseProcessingResult { Complete }
+	public enum InitializationFailureReason { PurchasingUnavailable }
+	public enum PurchaseFailureReason { PaymentDeclined }
 
 	public interface IStoreListener {
 		void OnInitialized (IStoreController controller, IExtensionProvider extensions);
