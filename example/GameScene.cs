@@ -68,12 +68,7 @@ public class GameScene {
 		shopManager.shopFirstDiamondItem = shopManager.shopContentHolder.transform.GetChild (8).gameObject;
 		shopManager.shopFirstKeyItem = shopManager.shopContentHolder.transform.GetChild (12).gameObject;
 
-		weaponManager.weaponContentHolder = new GameObject ("WeaponList");
-		for (int i = 0; i < 4; i++) {
-			UiElementScript weapon = AddEntry (weaponManager.weaponContentHolder, "Weapon" + i);
-			weapon.thisElementHasWeapon = true;
-			weapon.backgroundRequirementAmount = i * 2;
-		}
+		weaponManager.weaponContentHolder = AddList ("WeaponList", 4, entry => { entry.thisElementHasWeapon = true; entry.backgroundRequirementAmount = entry.transform.GetSiblingIndex () * 2; });
 		// Pistol, rifle, minigun and shotgun: type 0 fires on release, type 1 while held.
 		weaponManager.weaponFireRateTypes = new List<int> { 0, 1, 1, 0 };
 		weaponManager.weaponFireRates = new List<float> { 0.3f, 0.15f, 0.05f, 0.8f };
@@ -81,12 +76,7 @@ public class GameScene {
 		weaponManager.grenadeHands = new GameObject ("GrenadeHands");
 		weaponManager.grenadeHands.AddComponent<Animator> ();
 
-		itemManager.itemContentHolder = new GameObject ("ItemList");
-		for (int i = 0; i < 4; i++) {
-			UiElementScript item = AddEntry (itemManager.itemContentHolder, "Item" + i);
-			item.thisElementHasItem = true;
-			item.backgroundRequirementAmount = i * 3;
-		}
+		itemManager.itemContentHolder = AddList ("ItemList", 4, entry => { entry.thisElementHasItem = true; entry.backgroundRequirementAmount = entry.transform.GetSiblingIndex () * 3; });
 		mapManager.mapContentHolder = AddList ("MapList", 3, entry => entry.thisElementHasMap = true);
 		characterManager.headGearContentHolder = AddList ("HeadGearList", 3, entry => { entry.thisElementHasGearItem = true; entry.gearType = "Head"; });
 		characterManager.bodyGearContentHolder = AddList ("BodyGearList", 3, entry => { entry.thisElementHasGearItem = true; entry.gearType = "Body"; });
