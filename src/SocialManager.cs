@@ -134,12 +134,20 @@ public class SocialManager : MonoBehaviour {
 		// Unlike the other calls, this one runs without checking authentication first.
 		PlayGamesPlatform.Instance.IncrementAchievement (achiString, amount, (bool success) => {
 			// After a currency backup increment lands, the matching restore runs, so the step
-			// count it reads already includes this push.
+			// count it reads already includes this push; a failed push puts its steps back.
 			if (achiString == "CgkIs5rzwI8fEAIQEA") {
-				LoadDiamonds ();
+				if (success) {
+					LoadDiamonds ();
+				} else {
+					PlayerPrefs.SetInt ("DiaConvToPush", PlayerPrefs.GetInt ("DiaConvToPush") + amount);
+				}
 			}
 			if (achiString == "CgkIs5rzwI8fEAIQEQ") {
-				LoadCoins ();
+				if (success) {
+					LoadCoins ();
+				} else {
+					PlayerPrefs.SetInt ("CoiConvToPush", PlayerPrefs.GetInt ("CoiConvToPush") + amount);
+				}
 			}
 		});
 	}
@@ -225,10 +233,11 @@ public class SocialManager : MonoBehaviour {
 		PlayerPrefs.SetInt ("DiaConvToPush", (PlayerPrefs.GetInt ("DiaConvToPush") + valuesDivisibleBy25));
 		PlayerPrefs.SetInt ("DiaBoThisIns", (PlayerPrefs.GetInt ("DiaBoThisIns")) + valuesDivisibleBy25);
 		if (UnityEngine.Social.localUser.authenticated) {
-			AddToAchievement ("CgkIs5rzwI8fEAIQEA", PlayerPrefs.GetInt ("DiaConvToPush"), true);
-			// Cleared as soon as the increment is requested, without waiting for success, so a
-			// failed push loses those steps.
+			int stepsToPush = PlayerPrefs.GetInt ("DiaConvToPush");
+			// Cleared while the increment is under way, so no step is pushed twice; a failed push
+			// puts them back.
 			PlayerPrefs.SetInt ("DiaConvToPush", 0);
+			AddToAchievement ("CgkIs5rzwI8fEAIQEA", stepsToPush, true);
 		}
     }
 
@@ -238,14 +247,15 @@ public class SocialManager : MonoBehaviour {
 		PlayerPrefs.SetInt ("CoiConvToPush", (PlayerPrefs.GetInt ("CoiConvToPush") + valuesDivisibleBy50));
 		PlayerPrefs.SetInt ("CoiBoThisIns", (PlayerPrefs.GetInt ("CoiBoThisIns")) + valuesDivisibleBy50);
 		if (UnityEngine.Social.localUser.authenticated) {
-			AddToAchievement ("CgkIs5rzwI8fEAIQEQ", PlayerPrefs.GetInt ("CoiConvToPush"), true);
+			int stepsToPush = PlayerPrefs.GetInt ("CoiConvToPush");
 			PlayerPrefs.SetInt ("CoiConvToPush", 0);
+			AddToAchievement ("CgkIs5rzwI8fEAIQEQ", stepsToPush, true);
 		}
 	}
 
 	public void LoadDiamonds () {
-		// DiaRestore makes this run at most once per install, even though every diamond push
-		// triggers it.
+		// DiaRestore makes this run at most once per install, even though every diamond push that
+		// lands triggers it.
 		if (UnityEngine.Social.localUser.authenticated && PlayerPrefs.GetInt ("DiaRestore") == 0) {
 			PlayerPrefs.SetInt ("DiaRestore", 1);
 			int achiSteps = PlayGamesPlatform.Instance.GetAchievement ("CgkIs5rzwI8fEAIQEA").CurrentSteps;
@@ -294,8 +304,8 @@ public class SocialManager : MonoBehaviour {
 					}
 					for (int i = 0; i < data.Scores.Length; i++){
 						IScore thisScore = data.Scores[i];
-						// Throws if the user lookup returned no entry for this ID.
-						string userName = userNames[thisScore.userID];
+						// A player the user lookup did not return is shown without a name.
+						string userName = userNames.ContainsKey (thisScore.userID) ? userNames[thisScore.userID] : string.Empty;
 						// Only the first three rows have text fields, even though scoresToDisplay
 						// requests five.
 						if(i == 0){
@@ -326,6 +336,11 @@ public class SocialManager : MonoBehaviour {
 			LeaderboardCollection.Public,
 			LeaderboardTimeSpan.AllTime,
 			(LeaderboardScoreData data) => {
+				// A player who has never posted a score has no score or rank to show.
+				if (data.PlayerScore == null) {
+					endScreenHiscoresLoadingObject.SetActive (false);
+					return;
+				}
 				endScreenLeaderboardMyScoreText.text = data.PlayerScore.value + string.Empty;
 				int thisPlayerRank = data.PlayerScore.rank;
 				// Ranks under 1000 are shown exactly; higher ranks are shown as a bucket, e.g.

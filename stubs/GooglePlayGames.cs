@@ -1,7 +1,8 @@
 // Stand-in for the game-service plug-in (GooglePlayGames, GooglePlayGames.BasicApi). No service
 // is behind it: one local account kept in memory. Signing in succeeds for the local player unless
 // a test sets signInSucceeds to false; scores, achievement progress and steps are kept only while
-// signed in; the Show…UI calls only log, and sign-in logs while DebugLogEnabled.
+// signed in, and an increment fails while a test sets incrementsSucceed to false; the Show…UI
+// calls only log, and sign-in logs while DebugLogEnabled.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -15,6 +16,7 @@ namespace GooglePlayGames {
 		public static PlayGamesPlatform Instance = new PlayGamesPlatform ();
 		public static bool DebugLogEnabled;
 		public bool signInSucceeds = true;
+		public bool incrementsSucceed = true;
 		// The players the account knows, the local one first, and their scores on every board.
 		public List<IUserProfile> profiles = new List<IUserProfile> ();
 		public List<PlayGamesScore> scores = new List<PlayGamesScore> ();
@@ -55,10 +57,11 @@ namespace GooglePlayGames {
 		}
 
 		public void IncrementAchievement (string achievementID, int steps, Action<bool> callback) {
-			if (user.authenticated) {
+			bool success = user.authenticated && incrementsSucceed;
+			if (success) {
 				achievementSteps[achievementID] = GetAchievement (achievementID).CurrentSteps + steps;
 			}
-			callback (user.authenticated);
+			callback (success);
 		}
 
 		public Achievement GetAchievement (string achievementID) {

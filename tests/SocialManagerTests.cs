@@ -141,7 +141,7 @@ public class SocialManagerTests : SceneTest {
 	}
 
 	[Fact]
-	public void BackupDropsRemaindersAndARestoreAddsOnlyEarlierInstallsStepsOnce () {
+	public void BackupDropsRemaindersKeepsFailedPushesAndARestoreAddsOnlyEarlierInstallsStepsOnce () {
 		Start ();
 		scene.socialManager.SaveDiamonds (74);
 		scene.socialManager.SaveCoins (99);
@@ -152,9 +152,14 @@ public class SocialManagerTests : SceneTest {
 		PlayGamesPlatform.Instance.signInSucceeds = false;
 		Start ();
 		scene.socialManager.SaveDiamonds (50);
+		scene.socialManager.SaveCoins (50);
 		PlayGamesPlatform.Instance.signInSucceeds = true;
+		PlayGamesPlatform.Instance.incrementsSucceed = false;
+		scene.socialManager.Init ();
+		PlayGamesPlatform.Instance.incrementsSucceed = true;
 		scene.socialManager.Init ();
 		Assert.Equal (4, Steps (DiamondBackup));
+		Assert.Equal (4, Steps (CoinBackup));
 		Assert.Equal ("50", scene.gameManager.specialCurrencyText.text);
 		Assert.Equal ("150", scene.gameManager.currencyText.text);
 		scene.socialManager.SaveDiamonds (25);
