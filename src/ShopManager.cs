@@ -511,17 +511,17 @@ public class ShopManager : MonoBehaviour {
 			// count, less a 0.03 margin. With sibling index 6, one inactive child before it and 20
 			// active children, the threshold is 5 / 20 - 0.03 = 0.22. The checks run coin, then
 			// diamond, then key, so the content must keep that order left to right.
-			if (storeScrollRect.horizontalNormalizedPosition < ((float)shopFirstCoinItem.transform.GetSiblingIndex() - (float)DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstCoinItem)) /  (float)WeaponManager.instance.ActiveObjectsInList(shopContentHolder) - 0.03f) {
+			if (storeScrollRect.horizontalNormalizedPosition < ((float)shopFirstCoinItem.transform.GetSiblingIndex() - DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstCoinItem)) / WeaponManager.instance.ActiveObjectsInList(shopContentHolder) - 0.03f) {
 				shopBottomButtonAnimator1.SetInteger("State", 1);
 				shopBottomButtonAnimator2.SetInteger("State", 0);
 				shopBottomButtonAnimator3.SetInteger("State", 0);
 				shopBottomButtonAnimator4.SetInteger("State", 0);
-			} else if (storeScrollRect.horizontalNormalizedPosition < ((float)shopFirstDiamondItem.transform.GetSiblingIndex() - (float)DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstDiamondItem)) /  (float)WeaponManager.instance.ActiveObjectsInList(shopContentHolder) - 0.03f) {
+			} else if (storeScrollRect.horizontalNormalizedPosition < ((float)shopFirstDiamondItem.transform.GetSiblingIndex() - DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstDiamondItem)) / WeaponManager.instance.ActiveObjectsInList(shopContentHolder) - 0.03f) {
 				shopBottomButtonAnimator1.SetInteger("State", 0);
 				shopBottomButtonAnimator2.SetInteger("State", 1);
 				shopBottomButtonAnimator3.SetInteger("State", 0);
 				shopBottomButtonAnimator4.SetInteger("State", 0);
-			} else if (storeScrollRect.horizontalNormalizedPosition < ((float)shopFirstKeyItem.transform.GetSiblingIndex() - (float)DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstKeyItem)) /  (float)WeaponManager.instance.ActiveObjectsInList(shopContentHolder) - 0.03f) {
+			} else if (storeScrollRect.horizontalNormalizedPosition < ((float)shopFirstKeyItem.transform.GetSiblingIndex() - DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstKeyItem)) / WeaponManager.instance.ActiveObjectsInList(shopContentHolder) - 0.03f) {
 				shopBottomButtonAnimator1.SetInteger("State", 0);
 				shopBottomButtonAnimator2.SetInteger("State", 0);
 				shopBottomButtonAnimator3.SetInteger("State", 1);
@@ -544,7 +544,7 @@ public class ShopManager : MonoBehaviour {
 		GameManager.iapScrollRectAdjustInProgress = true;
 		// Inactive children take no space in the layout, so they are subtracted from the index
 		// before it is turned into a 0 to 1 position.
-		GameManager.wantedIapScrollRectX = (float)((float)entryIndex - DeactivatedItemsBeforeEntry(shopContentHolder, shopContentHolder.transform.GetChild(entryIndex).gameObject)) / (float)WeaponManager.instance.ActiveObjectsInList(shopContentHolder);
+		GameManager.wantedIapScrollRectX = ((float)entryIndex - DeactivatedItemsBeforeEntry(shopContentHolder, shopContentHolder.transform.GetChild(entryIndex).gameObject)) / WeaponManager.instance.ActiveObjectsInList(shopContentHolder);
 	}
 
 	/// <summary>
@@ -558,15 +558,15 @@ public class ShopManager : MonoBehaviour {
 		}
 		if (id == "Diamonds") {
 			GameManager.iapScrollRectAdjustInProgress = true;
-			GameManager.wantedIapScrollRectX = (float)((float)shopFirstDiamondItem.transform.GetSiblingIndex() - DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstDiamondItem)) / (float)WeaponManager.instance.ActiveObjectsInList(shopContentHolder);
+			GameManager.wantedIapScrollRectX = ((float)shopFirstDiamondItem.transform.GetSiblingIndex() - DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstDiamondItem)) / WeaponManager.instance.ActiveObjectsInList(shopContentHolder);
 		}
 		if (id == "Coin") {
 			GameManager.iapScrollRectAdjustInProgress = true;
-			GameManager.wantedIapScrollRectX = (float)((float)shopFirstCoinItem.transform.GetSiblingIndex() - DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstCoinItem)) / (float)WeaponManager.instance.ActiveObjectsInList(shopContentHolder);
+			GameManager.wantedIapScrollRectX = ((float)shopFirstCoinItem.transform.GetSiblingIndex() - DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstCoinItem)) / WeaponManager.instance.ActiveObjectsInList(shopContentHolder);
 		}
 		if (id == "Key") {
 			GameManager.iapScrollRectAdjustInProgress = true;
-			GameManager.wantedIapScrollRectX = (float)((float)shopFirstKeyItem.transform.GetSiblingIndex() - DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstKeyItem)) / (float)WeaponManager.instance.ActiveObjectsInList(shopContentHolder);
+			GameManager.wantedIapScrollRectX = ((float)shopFirstKeyItem.transform.GetSiblingIndex() - DeactivatedItemsBeforeEntry(shopContentHolder, shopFirstKeyItem)) / WeaponManager.instance.ActiveObjectsInList(shopContentHolder);
 		}
 	}
 

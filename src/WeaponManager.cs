@@ -59,7 +59,7 @@ public class WeaponManager : MonoBehaviour {
 	/// ShopManager.PressedShopElement.
 	/// </summary>
 	public float ListPositionOfEntry(GameObject contentHolder, int entryIndex) {
-		return (float)(entryIndex - ShopManager.instance.DeactivatedItemsBeforeEntry(contentHolder, contentHolder.transform.GetChild(entryIndex).gameObject)) / (float)ActiveObjectsInList(contentHolder);
+		return (float)(entryIndex - ShopManager.instance.DeactivatedItemsBeforeEntry(contentHolder, contentHolder.transform.GetChild(entryIndex).gameObject)) / ActiveObjectsInList(contentHolder);
 	}
 
 	/// <summary>
