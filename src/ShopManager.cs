@@ -136,8 +136,7 @@ public class ShopManager : MonoBehaviour {
 	/// level 5 it is 30 + 6 * 10 = 90. From level 11 on (30 + 12 * 10 = 150) it stays at the cap.
 	/// </summary>
 	public int GetCurrentAdCoinAmount() {
-		int retval = 0;
-		retval = coinPack0base + ((GameManager.playerLevel + 1) * ShopManager.coinPack0upgrade);
+		int retval = coinPack0base + ((GameManager.playerLevel + 1) * ShopManager.coinPack0upgrade);
 		if (retval > 150) {
 			retval = 150;
 		}
@@ -246,7 +245,7 @@ public class ShopManager : MonoBehaviour {
 		if (currencyOfPlayer == "GBP") {
 			currencyString =  "£";
 		}
-		string retval = currencyString + string.Empty + price.ToString();
+		string retval = currencyString + price.ToString();
 		// A price that was never filled in stays 0, so anything at or below 0.01 is shown as "N/A"
 		// rather than as a free item.
 		if (price <= 0.01f) {
@@ -438,14 +437,14 @@ public class ShopManager : MonoBehaviour {
 			itemSlotPurchasedButton.SetActive(false);
 		}
 
-		doubleCoinsPriceText.text = RequestPriceWithItemId("DoubleCoins") + string.Empty;
-		doubleXpPriceText.text = RequestPriceWithItemId("DoubleXp") + string.Empty;
-		diamond50priceText.text = RequestPriceWithItemId("Diamonds50") + string.Empty;
-		diamond250priceText.text = RequestPriceWithItemId("Diamonds250") + string.Empty;
-		diamond1000priceText.text = RequestPriceWithItemId("Diamonds1000") + string.Empty;
-		coinPack1priceText.text = RequestPriceWithItemId("Coins1") + string.Empty;
-		coinPack2priceText.text = RequestPriceWithItemId("Coins2") + string.Empty;
-		coinPack3priceText.text = RequestPriceWithItemId("Coins3") + string.Empty;
+		doubleCoinsPriceText.text = RequestPriceWithItemId("DoubleCoins");
+		doubleXpPriceText.text = RequestPriceWithItemId("DoubleXp");
+		diamond50priceText.text = RequestPriceWithItemId("Diamonds50");
+		diamond250priceText.text = RequestPriceWithItemId("Diamonds250");
+		diamond1000priceText.text = RequestPriceWithItemId("Diamonds1000");
+		coinPack1priceText.text = RequestPriceWithItemId("Coins1");
+		coinPack2priceText.text = RequestPriceWithItemId("Coins2");
+		coinPack3priceText.text = RequestPriceWithItemId("Coins3");
 		// The slot checks are nested so that the lowest slot not yet owned is the one offered and
 		// priced. When all four are owned the 4th slot text and images remain, but no price is
 		// written.
@@ -456,19 +455,19 @@ public class ShopManager : MonoBehaviour {
 					weaponSlotTitleText.text = "4th weapon";
 					weaponSlotDescText.text = "equip four weapons";
 				} else {
-					weaponSlotPriceText.text = RequestPriceWithItemId("Weapon4") + string.Empty;
+					weaponSlotPriceText.text = RequestPriceWithItemId("Weapon4");
 					weaponSlot4imagesHolder.SetActive(true);
 					weaponSlotTitleText.text = "4th weapon";
 					weaponSlotDescText.text = "equip four weapons";
 				}
 			} else {
-				weaponSlotPriceText.text = RequestPriceWithItemId("Weapon3") + string.Empty;
+				weaponSlotPriceText.text = RequestPriceWithItemId("Weapon3");
 				weaponSlot3imagesHolder.SetActive(true);
 				weaponSlotTitleText.text = "3rd weapon";
 				weaponSlotDescText.text = "equip three weapons";
 			}
 		} else {
-			weaponSlotPriceText.text = RequestPriceWithItemId("Weapon2") + string.Empty;
+			weaponSlotPriceText.text = RequestPriceWithItemId("Weapon2");
 			weaponSlot2imagesHolder.SetActive(true);
 			weaponSlotTitleText.text = "2nd weapon";
 			weaponSlotDescText.text = "equip two weapons";
@@ -480,19 +479,19 @@ public class ShopManager : MonoBehaviour {
 					itemSlotDescText.text = "equip four items";
 					itemSlot4imagesHolder.SetActive(true);
 				} else {
-					itemSlotPriceText.text = RequestPriceWithItemId("Item4") + string.Empty;
+					itemSlotPriceText.text = RequestPriceWithItemId("Item4");
 					itemSlot4imagesHolder.SetActive(true);
 					itemSlotTitleText.text = "4th item";
 					itemSlotDescText.text = "equip four items";
 				}
 			} else {
-				itemSlotPriceText.text = RequestPriceWithItemId("Item3") + string.Empty;
+				itemSlotPriceText.text = RequestPriceWithItemId("Item3");
 				itemSlot3imagesHolder.SetActive(true);
 				itemSlotTitleText.text = "3rd item";
 				itemSlotDescText.text = "equip three items";
 			}
 		} else {
-			itemSlotPriceText.text = RequestPriceWithItemId("Item2") + string.Empty;
+			itemSlotPriceText.text = RequestPriceWithItemId("Item2");
 			itemSlot2imagesHolder.SetActive(true);
 			itemSlotTitleText.text = "2nd item";
 			itemSlotDescText.text = "equip two items";

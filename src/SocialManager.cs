@@ -94,10 +94,9 @@ public class SocialManager : MonoBehaviour {
 	// add to the hiscore
 	public void HandleLeaderboards (string type, int scoreAmount) {
 		if (type == "Kills") {
-			int killsTotal = 0;
 			// The kills board gets the stored lifetime total from PlayerPrefs, not this round's
 			// scoreAmount.
-			killsTotal = PlayerPrefs.GetInt (DataManager.KillsSFS);
+			int killsTotal = PlayerPrefs.GetInt (DataManager.KillsSFS);
 			AddHiscoreToLeaderboard (killsTotal, "CgkIs5rzwI8fEAIQAw");
 		}
 		if (type == "Hiscore") {
@@ -123,10 +122,8 @@ public class SocialManager : MonoBehaviour {
 	}
 
 	public void AddHiscoreToLeaderboard (int scoreToSubmit, string hiscoreString) {
-		// Social.ReportScore takes a long, so the int is widened here.
-		long scoreInt = scoreToSubmit;
         if (UnityEngine.Social.localUser.authenticated) {
-			Social.ReportScore (scoreInt, hiscoreString, (bool success) => { });
+			Social.ReportScore (scoreToSubmit, hiscoreString, (bool success) => { });
 		}
     }
 

@@ -110,13 +110,9 @@ public class VirtualJoystick : MonoBehaviour, IDragHandler, IPointerUpHandler, I
 		
 		Vector2 movementVector;
 		movementVector = new Vector2(xMove, yMove);
-		
-		Vector2 xyPosition;
-		
-		xyPosition = new Vector2(movementVector.x, movementVector.y);
 
 		// Only a touch in the lower-right quarter of the screen moves the stick's parent there.
-		if(xyPosition.x > 0.5f && xyPosition.y < 0)
+		if(movementVector.x > 0.5f && movementVector.y < 0)
 		{
 			gameObject.transform.parent.GetComponent<RectTransform>().position = input;
 		}
